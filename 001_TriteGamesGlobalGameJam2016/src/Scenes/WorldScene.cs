@@ -23,6 +23,8 @@ namespace Trite.Games.GlobalGameJam2016.Scenes
 
         public World World { get; set; }
 
+        public Player Player { get; private set; }
+
         public override void OnEnter()
         {
             Sounds.PlayMusic("./Sounds/bgm.wav");
@@ -40,6 +42,7 @@ namespace Trite.Games.GlobalGameJam2016.Scenes
             // + 4) * 16 = 262208 pixels.
             player.Transform.Position = (WorldGenerator.Shelter * World.Generator.ChunkSize + new Vector2(4, 4)) * World.TileSize;
             World.EntityManager.Add(player);
+            Player = player;
 
             World.Camera = new EntityCamera(player);
         }
