@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Media;
 
 namespace Trite.Games.GlobalGameJam2016
@@ -8,6 +10,10 @@ namespace Trite.Games.GlobalGameJam2016
     /// </summary>
     public static class Sounds
     {
+        // Mono's SoundPlayer keeps a thread busy for good when there is no sound device to play on,
+        // so on Linux without one the game stays silent.
+        private static readonly bool _silent = Environment.OSVersion.Platform == PlatformID.Unix && !Directory.Exists("/dev/snd");
+
         private static readonly Dictionary<string, SoundPlayer> _players = new Dictionary<string, SoundPlayer>();
         private static SoundPlayer _music;
 
@@ -24,7 +30,10 @@ namespace Trite.Games.GlobalGameJam2016
         public static void Play(string path)
         {
             Load(path);
-            _players[path].Play();
+            if (!_silent)
+            {
+                _players[path].Play();
+            }
         }
 
         public static void PlayMusic(string path)
@@ -32,7 +41,10 @@ namespace Trite.Games.GlobalGameJam2016
             _music?.Stop();
             Load(path);
             _music = _players[path];
-            _music.PlayLooping();
+            if (!_silent)
+            {
+                _music.PlayLooping();
+            }
         }
     }
 }
