@@ -62,7 +62,7 @@ namespace Trite.Engine.Rectastic
                             continue;
                         if (c1.IsStatic && c2.IsStatic)
                             continue;
-                        if (c1.Collider.Intersects(c2.Collider))
+                        if ((c1.Collider + c1.Entity.Transform.Position).Intersects(c2.Collider + c2.Entity.Transform.Position))
                         {
                             if ( !c1.IsTrigger && !c2.IsTrigger )
                             {

@@ -104,8 +104,8 @@ namespace Trite.Games.GlobalGameJam2016.Components
 			foreach (var collectable in collectables)
 			{
 				var delta = Entity.Transform.Position - collectable.Transform.Position;
-				// Picks up anything within 5 units.
-				if (delta.LengthSquared < 5 * 5)
+				// Picks up anything within 5 units that can be collected.
+				if (delta.LengthSquared < 5 * 5 && collectable.CanCollect)
 				{
 					Sounds.Play("./Sounds/reward.wav");
 

@@ -27,10 +27,11 @@ namespace Trite.Games.GlobalGameJam2016.Scenes
             if (Input.IsPressed(Keys.X))
             {
                 // The world, the shelter helper and the UI are added in this order before the menu
-                // removes itself.
-                SceneManager.Add(new WorldScene());
+                // removes itself; the UI shows the world's player.
+                WorldScene worldScene = new WorldScene();
+                SceneManager.Add(worldScene);
                 SceneManager.Add(new ShelterHelperScene());
-                SceneManager.Add(new UIScene());
+                SceneManager.Add(new UIScene { Player = worldScene.Player });
                 Remove();
             }
         }

@@ -125,10 +125,8 @@ namespace Trite.Games.GlobalGameJam2016.Worlds
             {
                 var chunk = kvp;
 
-                // The width is chunk.Width * ChunkSize * TileSize, which multiplies by the chunk
-                // size twice. For example, 8 * 8 * 16 = 1024 pixels against a chunk that covers
-                // 128.
-                if (Camera.Bounds.Intersects(new Rectangle(chunk.X * Generator.ChunkSize * TileSize, chunk.Y * Generator.ChunkSize * TileSize, chunk.Width * Generator.ChunkSize * TileSize, chunk.Height * Generator.ChunkSize * TileSize)))
+                // A chunk covers chunk.Width * TileSize pixels, for example 8 * 16 = 128.
+                if (Camera.Bounds.Intersects(new Rectangle(chunk.X * Generator.ChunkSize * TileSize, chunk.Y * Generator.ChunkSize * TileSize, chunk.Width * TileSize, chunk.Height * TileSize)))
                 {
                     EnableChunk(chunk);
                 }

@@ -179,10 +179,10 @@ namespace Trite.Games.GlobalGameJam2016.Worlds
                     GenerateRandomChunk(x, y, chunk);
                 }
 
-                // The mark is cleared before the callback stores the chunk, leaving a short gap
+                // The callback stores the chunk before the mark is cleared, so there is no gap
                 // where neither is set.
-                _lookup.Remove(x, y);
                 action(chunk);
+                _lookup.Remove(x, y);
             });
         }
     }
