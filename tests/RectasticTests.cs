@@ -40,7 +40,7 @@ namespace Trite.Tests
 
             Assert.Equal(new Vector2(-5, 0), moving.Transform.Position);
             Assert.Equal(new Vector2(-15, 0), wall.Transform.Position);
-            Assert.Equal(new[] { "moving hit wall at (-1, 0)", "wall hit moving at (1, 0)" }, _collisions);
+            Assert.Equal(new[] { "moving hit wall at -1, 0", "wall hit moving at 1, 0" }, _collisions);
         }
 
         [Fact]
@@ -74,7 +74,7 @@ namespace Trite.Tests
             Entity entity = new Entity();
             entity.Transform.Position = position;
             entity.AddComponent(collider);
-            collider.OnCollide += e => _collisions.Add(name + " hit " + _names[e.Entity] + " at " + e.ContactPoint);
+            collider.OnCollide += e => _collisions.Add(name + " hit " + _names[e.Entity] + " at " + e.ContactPoint.X + ", " + e.ContactPoint.Y);
             _names[entity] = name;
             _manager.Add(entity);
             return entity;

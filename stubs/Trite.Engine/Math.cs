@@ -65,7 +65,6 @@ namespace Trite.Engine.Math
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
         public override bool Equals(object obj) => obj is Vector2 other && this == other;
         public override int GetHashCode() => X.GetHashCode() * 31 + Y.GetHashCode();
-        public override string ToString() => "(" + X + ", " + Y + ")";
     }
 
     public struct Rectangle
