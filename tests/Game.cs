@@ -49,7 +49,7 @@ namespace Trite.Tests
             Game game = new Game();
             game.Frames(121);
             game.Tap(Keys.X);
-            while (game.WorldScene.World.GetChunkAt(2048 * 8, 2048 * 8) == null)
+            while (game.WorldScene.World.GetChunkAt((int) WorldGenerator.Shelter.X * 8, (int) WorldGenerator.Shelter.Y * 8) == null)
             {
                 Thread.Sleep(5);
             }

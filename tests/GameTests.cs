@@ -194,19 +194,29 @@ namespace Trite.Tests
         [Fact]
         public void TheIntroBirdDropsTheBoatWhichCanBeTakenOnlyOnceLanded()
         {
-            Game game = Game.InWorld();
-            Player player = game.WorldScene.Player;
-            Bird intro = game.WorldScene.World.EntityManager.OfType<Bird>().Single(bird => bird.GetComponent<IntroBirdComponent>() != null);
-            player.Transform.Position = intro.Transform.Position + new Vector2(10, 0);
-            game.Frames(45);
+            // A shelter whose chunk row differs from its column, so the boat must use both.
+            WorldGenerator.Shelter = new Vector2(2048, 2047);
+            try
+            {
+                Game game = Game.InWorld();
+                Player player = game.WorldScene.Player;
+                Bird intro = game.WorldScene.World.EntityManager.OfType<Bird>().Single(bird => bird.GetComponent<IntroBirdComponent>() != null);
+                player.Transform.Position = intro.Transform.Position + new Vector2(10, 0);
+                game.Frames(45);
 
-            Collectable boat = game.WorldScene.World.EntityManager.OfType<Collectable>().Single(item => item.ItemName == "boat");
-            player.Transform.Position = boat.Transform.Position;
-            game.Frames(1);
-            Assert.False(player.HasItem("boat"));
+                Collectable boat = game.WorldScene.World.EntityManager.OfType<Collectable>().Single(item => item.ItemName == "boat");
+                Assert.Equal(game.Shelter + new Vector2(84, 106), boat.Transform.Position);
+                player.Transform.Position = boat.Transform.Position;
+                game.Frames(1);
+                Assert.False(player.HasItem("boat"));
 
-            game.Frames(60);
-            Assert.True(player.HasItem("boat"));
+                game.Frames(60);
+                Assert.True(player.HasItem("boat"));
+            }
+            finally
+            {
+                WorldGenerator.Shelter = new Vector2(2048, 2048);
+            }
         }
 
         [Fact]

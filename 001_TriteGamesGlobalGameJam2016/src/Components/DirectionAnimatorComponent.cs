@@ -83,6 +83,7 @@ namespace Trite.Games.GlobalGameJam2016.Components
 			}
 			else
 			{
+				Offset = Vector2.Zero;
 				base.Render();
 			}
 		}

@@ -44,10 +44,9 @@ namespace Trite.Games.GlobalGameJam2016.Components
 					var world = ((WorldEntityManager) Entity.EntityManager).World;
 
 					var boat = new Collectable("boat");
-					// Both coordinates use the Shelter's X.
 					boat.Transform.Position = new Vector2(
 						(WorldGenerator.Shelter.X * world.Generator.ChunkSize + 5) * world.TileSize + 4,
-						(WorldGenerator.Shelter.X * world.Generator.ChunkSize + 6) * world.TileSize + 10);
+						(WorldGenerator.Shelter.Y * world.Generator.ChunkSize + 6) * world.TileSize + 10);
 					// Stays false until the fall ends, so the player cannot grab it in mid-air.
 					boat.CanCollect = false;
 					boat.AddComponent(new CollectableMovementComponent());

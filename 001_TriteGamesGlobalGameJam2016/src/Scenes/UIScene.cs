@@ -104,7 +104,7 @@ namespace Trite.Games.GlobalGameJam2016.Scenes
 
             if (Player.HasItem("camera"))
             {
-                GraphicsDevice.Render(_cameraIcon, new Rectangle(GraphicsDevice.BackBuffer.Width - _cameraIcon.Width - 5, 5, _scoreIcon.Width, _scoreIcon.Height));
+                GraphicsDevice.Render(_cameraIcon, new Rectangle(GraphicsDevice.BackBuffer.Width - _cameraIcon.Width - 5, 5, _cameraIcon.Width, _cameraIcon.Height));
             }
 
             if (Player.HasItem("boat"))

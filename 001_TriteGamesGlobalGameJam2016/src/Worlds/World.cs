@@ -232,7 +232,7 @@ namespace Trite.Games.GlobalGameJam2016.Worlds
             // only right far corner
             if (bm >= tileIndex && ml >= tileIndex && bl < tileIndex)
             {
-                RenderSubTile(graphicsDevice, tileIndex, x, y, 0, 1, 4, 1);
+                RenderSubTile(graphicsDevice, tileIndex, x, y, 0, 1, 3, 1);
             }
             // all around
             else if (bm < tileIndex && ml < tileIndex)
