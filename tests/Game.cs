@@ -49,13 +49,19 @@ namespace Trite.Tests
             Game game = new Game();
             game.Frames(121);
             game.Tap(Keys.X);
-            while (game.WorldScene.World.GetChunkAt((int) WorldGenerator.Shelter.X * 8, (int) WorldGenerator.Shelter.Y * 8) == null)
-            {
-                Thread.Sleep(5);
-            }
-
+            game.Chunk((int) WorldGenerator.Shelter.X, (int) WorldGenerator.Shelter.Y);
             game.Frames(1);
             return game;
+        }
+
+        /// <summary>
+        /// The world's chunk at these chunk coordinates, once its task has stored it.
+        /// </summary>
+        public Chunk Chunk(int x, int y)
+        {
+            Chunk chunk = null;
+            SpinWait.SpinUntil(() => (chunk = WorldScene.World.GetChunkAt(x * 8, y * 8)) != null, 5000);
+            return chunk;
         }
 
         public void Frames(int count)

@@ -52,7 +52,7 @@ namespace Trite.Tests
         {
             Game game = Game.InWorld();
             World world = game.WorldScene.World;
-            Chunk shelter = world.GetChunkAt(2048 * 8, 2048 * 8);
+            Chunk shelter = game.Chunk(2048, 2048);
 
             Assert.Equal(Tile.Cloud, shelter.GetTile(0, 0));
             Assert.Equal(Tile.Grass, shelter.GetTile(3, 3));
@@ -72,7 +72,7 @@ namespace Trite.Tests
         {
             Game game = Game.InWorld();
             World world = game.WorldScene.World;
-            Chunk[] chunks = Enumerable.Range(0, 16).Select(i => Chunk(world, 2000 + i % 4, 2000 + i / 4)).ToArray();
+            Chunk[] chunks = Enumerable.Range(0, 16).Select(i => game.Chunk(2000 + i % 4, 2000 + i / 4)).ToArray();
             int[] tiles = chunks.SelectMany(chunk => chunk.Tiles).ToArray();
 
             Assert.Contains(Tile.Air, tiles);
@@ -87,12 +87,11 @@ namespace Trite.Tests
         public void AChunkOutOfViewIsDisabled()
         {
             Game game = Game.InWorld();
-            World world = game.WorldScene.World;
-            Chunk left = Chunk(world, 2045, 2048);
+            Chunk left = game.Chunk(2045, 2048);
             game.Frames(1);
 
             Assert.False(left.IsEnabled);
-            Assert.True(Chunk(world, 2048, 2048).IsEnabled);
+            Assert.True(game.Chunk(2048, 2048).IsEnabled);
         }
 
         [Fact]
@@ -294,13 +293,6 @@ namespace Trite.Tests
             Console.SetOut(standard);
 
             Assert.Single(console.ToString().Split('\n'), line => line.Contains("WorldScene") && line.Contains("fps"));
-        }
-
-        private static Chunk Chunk(World world, int x, int y)
-        {
-            Chunk chunk = null;
-            SpinWait.SpinUntil(() => (chunk = world.GetChunkAt(x * 8, y * 8)) != null, 5000);
-            return chunk;
         }
 
         private static Vector2 Step(Game game, Entity entity)

@@ -109,14 +109,10 @@ namespace Trite.Engine.Config
     public class Configuration
     {
         public string Title { get; internal set; }
-        public bool SplashScreen { get; internal set; }
         public int BackBufferWidth { get; internal set; }
         public int BackBufferHeight { get; internal set; }
-        public Content.Formats.Format ContentFormat { get; internal set; }
-        public bool ContentCache { get; internal set; }
         public int FrameRate { get; internal set; }
         public GraphicsAdapter Graphics { get; internal set; }
-        public InputType Input { get; internal set; }
         public Form Surface { get; internal set; }
         public Scene[] Scenes { get; internal set; } = new Scene[0];
     }
@@ -130,19 +126,19 @@ namespace Trite.Engine.Config
     }
 
     /// <summary>
-    /// Records one setting a call; the splash screen, content format and cache are only recorded.
+    /// Records one setting a call; the splash screen, content format, cache and input type change nothing here.
     /// </summary>
     public class FluentConfiguration
     {
         internal Configuration Configuration { get; } = new Configuration();
 
         public FluentConfiguration Title(string title) => Set(() => Configuration.Title = title);
-        public FluentConfiguration EnableSplashScreen() => Set(() => Configuration.SplashScreen = true);
-        public FluentConfiguration ContentFormat(Content.Formats.Format format) => Set(() => Configuration.ContentFormat = format);
-        public FluentConfiguration ContentCache() => Set(() => Configuration.ContentCache = true);
+        public FluentConfiguration EnableSplashScreen() => this;
+        public FluentConfiguration ContentFormat(Content.Formats.Format format) => this;
+        public FluentConfiguration ContentCache() => this;
         public FluentConfiguration FrameRate(int frameRate) => Set(() => Configuration.FrameRate = frameRate);
         public FluentConfiguration Graphics(GraphicsAdapter adapter) => Set(() => Configuration.Graphics = adapter);
-        public FluentConfiguration Input(InputType input) => Set(() => Configuration.Input = input);
+        public FluentConfiguration Input(InputType input) => this;
         public FluentConfiguration Surface(Form surface) => Set(() => Configuration.Surface = surface);
         public FluentConfiguration Scenes(params Scene[] scenes) => Set(() => Configuration.Scenes = scenes);
 
