@@ -24,22 +24,22 @@ namespace Trite.Engine.Rectastic
         {
             var r1 = c1.Collider + c1.Entity.Transform.Position;
             var r2 = c2.Collider + c2.Entity.Transform.Position;
-            var vcd = r1.Separate( r2, out contactPoint );
+            var distance = r1.Separate( r2, out contactPoint );
             // Rounds the offset down to whole units, e.g. (2.7, -1.2) becomes (2, -2), so each
             // half-move is (1, -1).
-            vcd.Floor();
+            distance.Floor();
             if (c1.IsStatic && !c2.IsStatic)
             {
-                c2.Entity.Transform.Position -= vcd;
+                c2.Entity.Transform.Position -= distance;
             }
             else if (!c1.IsStatic && c2.IsStatic)
             {
-                c1.Entity.Transform.Position += vcd;
+                c1.Entity.Transform.Position += distance;
             }
             else
             {
-                c1.Entity.Transform.Position += (vcd * 0.5f);
-                c2.Entity.Transform.Position -= (vcd * 0.5f);
+                c1.Entity.Transform.Position += (distance * 0.5f);
+                c2.Entity.Transform.Position -= (distance * 0.5f);
             }
         }
         public override void AfterTick(float elapsed)

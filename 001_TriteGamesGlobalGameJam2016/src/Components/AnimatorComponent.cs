@@ -26,7 +26,7 @@ namespace Trite.Games.GlobalGameJam2016.Components
 		public List<Animation> Animations { get; private set; }
 		public Vector2 Offset { get; set; }
 
-		public Vector2 Offset2 { get; set; }
+		public Vector2 FallOffset { get; set; }
 
 		public Color Color { get; set; }
 
@@ -89,7 +89,7 @@ namespace Trite.Games.GlobalGameJam2016.Components
 				-_current.FrameWidth * 0.5f,
 				-_current.Texture.Value.Height,
 				_current.FrameWidth,
-				_current.Texture.Value.Height) + Entity.Transform.AbsolutePosition + Offset + Offset2;
+				_current.Texture.Value.Height) + Entity.Transform.AbsolutePosition + Offset + FallOffset;
 			var game = ((Worlds.WorldEntityManager) Entity.EntityManager).World;
 
 			// Skips drawing anything outside the camera view.

@@ -12,20 +12,19 @@ namespace Trite.Games.GlobalGameJam2016.Components
 		public override void Tick(float elapsed)
 		{
 			var collectable = EntityAs<Collectable>();
-			// Offset2 starts negative (above the ground) and falls toward 0 with a growing speed.
-			collectable.SpriteAnimator.Offset2 += Vector2.Down * elapsed * _gravity;
+			// FallOffset starts negative (above the ground) and falls toward 0 with a growing speed.
+			collectable.SpriteAnimator.FallOffset += Vector2.Down * elapsed * _fallSpeed;
 
-			var offset2 = collectable.SpriteAnimator.Offset2;
 			// Once it reaches the ground it is snapped to 0 and only then may be picked up.
-			if (offset2.Y > 0)
+			if (collectable.SpriteAnimator.FallOffset.Y > 0)
 			{
-				collectable.SpriteAnimator.Offset2 = new Vector2(collectable.SpriteAnimator.Offset2.X, 0);
-				collectable.CanCollect = true;;
+				collectable.SpriteAnimator.FallOffset = new Vector2(collectable.SpriteAnimator.FallOffset.X, 0);
+				collectable.CanCollect = true;
 			}
 			else
 			{
 				// Falling speed grows by 100 per second each second, starting at 40.
-				_gravity += elapsed * 100;
+				_fallSpeed += elapsed * 100;
 			}
 		}
 
@@ -34,7 +33,7 @@ namespace Trite.Games.GlobalGameJam2016.Components
 
 		#region Fields
 
-		private float _gravity = 40;
+		private float _fallSpeed = 40;
 
 		#endregion
 	}

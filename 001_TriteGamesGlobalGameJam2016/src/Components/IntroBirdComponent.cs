@@ -54,7 +54,7 @@ namespace Trite.Games.GlobalGameJam2016.Components
 					var animator = boat.SpriteAnimator;
 					// Starting the sprite at the bird's height lets CollectableMovementComponent
 					// drop it to the ground.
-					animator.Offset2 = new Vector2(0, Entity.Transform.Position.Y - boat.Transform.Position.Y);
+					animator.FallOffset = new Vector2(0, Entity.Transform.Position.Y - boat.Transform.Position.Y);
 
 					Entity.EntityManager.Add(boat);
 				}

@@ -121,10 +121,8 @@ namespace Trite.Games.GlobalGameJam2016.Worlds
             EntityManager.Tick(elapsed);
 
             // Calculate al the chunks in the camera bounds to decide whether or not they should be disabled or not.
-            foreach (var kvp in _chunks)
+            foreach (var chunk in _chunks)
             {
-                var chunk = kvp;
-
                 // A chunk covers chunk.Width * TileSize pixels, for example 8 * 16 = 128.
                 if (Camera.Bounds.Intersects(new Rectangle(chunk.X * Generator.ChunkSize * TileSize, chunk.Y * Generator.ChunkSize * TileSize, chunk.Width * TileSize, chunk.Height * TileSize)))
                 {
@@ -144,33 +142,33 @@ namespace Trite.Games.GlobalGameJam2016.Worlds
         private void RenderTile(GraphicsDevice graphicsDevice, int x, int y, int tileIndex)
         {
             int tl = GetTile(x - 1, y - 1);
-            int tr = GetTile(x, y - 1);
-            int tw = GetTile(x + 1, y - 1);
+            int tm = GetTile(x, y - 1);
+            int tr = GetTile(x + 1, y - 1);
             int ml = GetTile(x - 1, y);
             int mr = GetTile(x + 1, y);
             int bl = GetTile(x - 1, y + 1);
             int bm = GetTile(x, y + 1);
-            int bw = GetTile(x + 1, y + 1);
+            int br = GetTile(x + 1, y + 1);
 
             #region Main
 
             // only left far corner
-            if (tr >= tileIndex && mr >= tileIndex && tw < tileIndex)
+            if (tm >= tileIndex && mr >= tileIndex && tr < tileIndex)
             {
                 RenderSubTile(graphicsDevice, tileIndex, x, y, 1, 0, 4, 0);
             }
             // all around
-            else if (tr < tileIndex && mr < tileIndex)
+            else if (tm < tileIndex && mr < tileIndex)
             {
                 RenderSubTile(graphicsDevice, tileIndex, x, y, 1, 0, 2, 0);
             }
             // only right (top)
-            else if (tr >= tileIndex && mr < tileIndex)
+            else if (tm >= tileIndex && mr < tileIndex)
             {
                 RenderSubTile(graphicsDevice, tileIndex, x, y, 1, 0, 2, 1);
             }
             // only left (top)
-            else if (tr < tileIndex && mr >= tileIndex)
+            else if (tm < tileIndex && mr >= tileIndex)
             {
                 RenderSubTile(graphicsDevice, tileIndex, x, y, 1, 0, 1, 0);
             }
@@ -180,22 +178,22 @@ namespace Trite.Games.GlobalGameJam2016.Worlds
             }
 
             // only right far corner
-            if (tr >= tileIndex && ml >= tileIndex && tl < tileIndex)
+            if (tm >= tileIndex && ml >= tileIndex && tl < tileIndex)
             {
                 RenderSubTile(graphicsDevice, tileIndex, x, y, 0, 0, 3, 0);
             }
             // all around
-            else if (tr < tileIndex && ml < tileIndex)
+            else if (tm < tileIndex && ml < tileIndex)
             {
                 RenderSubTile(graphicsDevice, tileIndex, x, y, 0, 0, 0, 0);
             }
             // only left (top)
-            else if (tr >= tileIndex && ml < tileIndex)
+            else if (tm >= tileIndex && ml < tileIndex)
             {
                 RenderSubTile(graphicsDevice, tileIndex, x, y, 0, 0, 0, 1);
             }
             // only right (top)
-            else if (tr < tileIndex && ml >= tileIndex)
+            else if (tm < tileIndex && ml >= tileIndex)
             {
                 RenderSubTile(graphicsDevice, tileIndex, x, y, 0, 0, 1, 0);
             }
@@ -205,7 +203,7 @@ namespace Trite.Games.GlobalGameJam2016.Worlds
             }
 
             // only left far corner
-            if (bm >= tileIndex && mr >= tileIndex && bw < tileIndex)
+            if (bm >= tileIndex && mr >= tileIndex && br < tileIndex)
             {
                 RenderSubTile(graphicsDevice, tileIndex, x, y, 1, 1, 4, 1);
             }
