@@ -31,11 +31,9 @@ namespace Trite.Games.GlobalGameJam2016
             // The back buffer is 192x108; scenes and the camera measure positions in these pixels.
             // Graphics prefers the Xna adapter and falls back to GdiPlus.
             FluentConfiguration configuration = Fluently.Configure().Title("GGJ 2016").EnableSplashScreen().BackBuffer(192, 108).ContentFormat(Format.Binary).ContentCache().FrameRate(60).
-                    Graphics(GraphicsAdapter.Priorize(new XnaGraphicsAdapter(), new GdiGraphicsAdapter())).Input(InputType.Xna | InputType.WindowsForms).Surface(window);
+                    Graphics(GraphicsAdapter.Priorize(new XnaGraphicsAdapter(), new GdiGraphicsAdapter())).Input(InputType.Xna | InputType.WindowsForms).Surface(window).Scenes(new LogoScene(new MenuScene()));
 
-            FluentConfiguration configuration2 = configuration.Scenes(new LogoScene(new MenuScene()));
-
-            TriteEngine.Run(configuration2);
+            TriteEngine.Run(configuration);
 
             // Application.Run blocks until the window closes, so TriteEngine.Run must be called
             // before it.

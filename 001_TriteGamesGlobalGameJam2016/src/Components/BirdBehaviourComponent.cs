@@ -252,8 +252,7 @@ namespace Trite.Games.GlobalGameJam2016.Components
 		/// </summary>
 		public void Handle(TileCollisionEvent evt)
 		{
-			var normal = evt.ContactPoint;
-			if (Mathematics.Abs(normal.Y) > 0)
+			if (Mathematics.Abs(evt.ContactPoint.Y) > 0)
 				_direction.Y = -_direction.Y;
 
 			if (Mathematics.Abs(evt.ContactPoint.X) > 0)

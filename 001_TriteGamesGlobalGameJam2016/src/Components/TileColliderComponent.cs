@@ -46,10 +46,9 @@ namespace Trite.Games.GlobalGameJam2016.Components
 			var world = ((WorldEntityManager) Entity.EntityManager).World;
 
 			// Find possible collisions.
-			var minimumTile = Entity.Transform.AbsolutePosition;
 			// Casting before dividing truncates toward zero, so positions between -1 and -TileSize
 			// fall into tile 0 like small positive ones.
-			var x = (int) minimumTile.X / world.TileSize;
+			var x = (int) Entity.Transform.AbsolutePosition.X / world.TileSize;
 			var y = (int) Entity.Transform.AbsolutePosition.Y / world.TileSize;
 
 			// Checks the 3 by 3 tiles around the entity, so it must not move more than a tile per
