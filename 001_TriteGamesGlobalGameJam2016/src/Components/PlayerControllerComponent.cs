@@ -46,10 +46,10 @@ namespace Trite.Games.GlobalGameJam2016.Components
 			var animator = Entity.GetComponent<DirectionAnimatorComponent>();
 			var velocity = Entity.GetComponent<VelocityComponent>();
 
-			var up = Input.IsActive("key.up");
-			var down = Input.IsActive("key.down");
-			var left = Input.IsActive("key.left");
-			var right = Input.IsActive("key.right");
+			var up = Input.IsActive(Keys.Up);
+			var down = Input.IsActive(Keys.Down);
+			var left = Input.IsActive(Keys.Left);
+			var right = Input.IsActive(Keys.Right);
 			// The shot fires only after PhotographyTime seconds in Photograph state.
 			var photograph = player.State == PlayerState.Photograph && _photographElapsed >= PhotographyTime;
 
@@ -154,7 +154,7 @@ namespace Trite.Games.GlobalGameJam2016.Components
 			// Walk.
 			if (player.State != PlayerState.Fly)
 			{
-				if (Input.IsActive("key.c"))
+				if (Input.IsActive(Keys.C))
 				{
 					player.State = PlayerState.Crouch;
 				}
@@ -197,7 +197,7 @@ namespace Trite.Games.GlobalGameJam2016.Components
 			}
 
 			// Boat
-			if (Input.IsPressed("key.x") && player.HasItem("boat"))
+			if (Input.IsPressed(Keys.X) && player.HasItem("boat"))
 			{
 				var world = ((WorldEntityManager) Entity.EntityManager).World;
 
@@ -244,7 +244,7 @@ namespace Trite.Games.GlobalGameJam2016.Components
 
 			// Camera
 			if (player.State == PlayerState.Crouch &&
-				Input.IsPressed("key.v") &&
+				Input.IsPressed(Keys.V) &&
 				player.HasItem("camera"))
 			{
 				// A photo can only start from Crouch and needs the camera item.
